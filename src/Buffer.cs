@@ -133,7 +133,7 @@ namespace RenderStack
 			vertexFormat = new VertexFormat();
 			bufferObject = 0xFFFFFFFF;
 			// The handle starts at all ones and GenBuffers replaces it.
-			GL.GenBuffers(1, ref bufferObject);
+			GL.GenBuffers(1, out bufferObject);
 		}
 
 		// constructor
@@ -143,7 +143,7 @@ namespace RenderStack
 			bufferObject = 0xFFFFFFFF;
 			bufferTarget = target;
 			bufferUsageHint = usageHint;
-			GL.GenBuffers(1, ref bufferObject);
+			GL.GenBuffers(1, out bufferObject);
 		}
 
 		// constructor
@@ -155,7 +155,7 @@ namespace RenderStack
 			bufferUsageHint = usageHint;
 			drawElementsType = indexType;
 			this.beginMode = beginMode;
-			GL.GenBuffers(1, ref bufferObject);
+			GL.GenBuffers(1, out bufferObject);
 		}
 
 		// destructor

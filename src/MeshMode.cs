@@ -1,0 +1,7 @@
+namespace RenderStack
+{
+	public enum MeshMode
+	{
+		PolygonFill
+	}
+}

@@ -1,0 +1,9 @@
+namespace RenderStack
+{
+	public enum VertexUsage
+	{
+		Position,
+		Normal,
+		TexCoord
+	}
+}
