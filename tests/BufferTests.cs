@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+using OpenTK;
+using OpenTK.Graphics.OpenGL;
+using RenderStack;
+using Xunit;
+
+using Buffer = RenderStack.Buffer;
+using Attribute = RenderStack.Attribute;
+
+public class BufferTests : GLTest
+{
+	static byte[] ReadBack(Buffer buffer)
+	{
+		buffer.Use();
+		byte[] data = new byte[buffer.Size];
+		GL.GetBufferSubData(buffer.BufferTarget, IntPtr.Zero, (IntPtr)data.Length, data);
+		return data;
+	}
+
+	static Buffer IndexBuffer(DrawElementsType type)
+	{
+		Buffer buffer = new Buffer(BufferTarget.ElementArrayBuffer, BufferUsageHint.StaticDraw, type, BeginMode.Triangles);
+		buffer.BeginEdit();
+		return buffer;
+	}
+
+	[Fact]
+	public void VertexBufferUploadsEachValueAtItsOffset()
+	{
+		Buffer buffer = new Buffer(BufferTarget.ArrayBuffer, BufferUsageHint.StaticDraw);
+		buffer.VertexFormat.Add(new Attribute(VertexUsage.Position, VertexAttribPointerType.Float, 0, 3));
+		buffer.VertexFormat.Add(new Attribute(VertexUsage.Normal, VertexAttribPointerType.Float, 0, 3));
+		buffer.VertexFormat.Add(new Attribute(VertexUsage.TexCoord, VertexAttribPointerType.Float, 0, 2));
+		Attribute color = new Attribute(VertexUsage.Position, VertexAttribPointerType.Float, 1, 4);
+		buffer.VertexFormat.Add(color);
+		Attribute id = new Attribute(VertexUsage.TexCoord, VertexAttribPointerType.Int, 1, 1);
+		buffer.VertexFormat.Add(id);
+		Attribute flags = new Attribute(VertexUsage.Normal, VertexAttribPointerType.UnsignedInt, 1, 1);
+		buffer.VertexFormat.Add(flags);
+		Assert.Equal(56, buffer.VertexFormat.Stride);
+
+		buffer.BeginEdit();
+		for (int v = 0; v < 2; v++)
+		{
+			buffer.Position(new Vector3(v, 1, 2));
+			buffer.Normal(new Vector3(0, v, 1));
+			buffer.TexCoord(new Vector2(0.5f, v));
+			buffer.Set(color, new Vector4(v, 0.25f, 0.75f, 1));
+			buffer.Set(id, -v);
+			buffer.Set(flags, 7u + (uint)v);
+			buffer.CurrentIndex++;
+		}
+		buffer.EndEdit();
+
+		Assert.Equal(2u, buffer.Count);
+		Assert.Equal(2 * 56, buffer.Size);
+		byte[] data = ReadBack(buffer);
+		// second vertex: 56 bytes in, attributes at 0, 12, 24, 32, 48 and 52
+		Assert.Equal(1f, BitConverter.ToSingle(data, 56));
+		Assert.Equal(1f, BitConverter.ToSingle(data, 56 + 16));
+		Assert.Equal(1f, BitConverter.ToSingle(data, 56 + 28));
+		Assert.Equal(0.75f, BitConverter.ToSingle(data, 56 + 40));
+		Assert.Equal(-1, BitConverter.ToInt32(data, 56 + 48));
+		Assert.Equal(8u, BitConverter.ToUInt32(data, 56 + 52));
+		Assert.Equal(2f, BitConverter.ToSingle(data, 8));
+
+		buffer.Dispose();
+		Assert.False(GL.IsBuffer(buffer.BufferObject));
+	}
+
+	[Fact]
+	public void IndexBufferWritesPointsLinesTrianglesAndQuads()
+	{
+		foreach (DrawElementsType type in new[] { DrawElementsType.UnsignedByte, DrawElementsType.UnsignedShort, DrawElementsType.UnsignedInt })
+		{
+			Buffer buffer = IndexBuffer(type);
+			buffer.Point(9);
+			buffer.CurrentIndex += 1;
+			buffer.Line(1, 2);
+			buffer.CurrentIndex += 2;
+			buffer.Triangle(3, 4, 5);
+			buffer.CurrentIndex += 3;
+			buffer.Quad(10, 11, 12, 13);
+			buffer.CurrentIndex += 6;
+			buffer.EndEdit();
+
+			uint[] expected = { 9, 1, 2, 3, 4, 5, 10, 11, 12, 10, 12, 13 };
+			int size = Buffer.SizeOfType(type);
+			byte[] data = ReadBack(buffer);
+			Assert.Equal(12u, buffer.Count);
+			Assert.Equal(12 * size, data.Length);
+			for (int i = 0; i < expected.Length; i++)
+			{
+				uint value = size == 1 ? data[i] : size == 2 ? BitConverter.ToUInt16(data, i * 2) : BitConverter.ToUInt32(data, i * 4);
+				Assert.Equal(expected[i], value);
+			}
+			buffer.Dispose();
+		}
+	}
+
+	[Fact]
+	public void SaveAndRestoreKeepFieldsAndData()
+	{
+		Buffer buffer = IndexBuffer(DrawElementsType.UnsignedShort);
+		buffer.Triangle(4, 5, 6);
+		buffer.CurrentIndex += 3;
+		buffer.EndEdit();
+
+		buffer.Use();
+		BinaryFormatter formatter = new BinaryFormatter();
+		MemoryStream stream = new MemoryStream();
+		formatter.Serialize(stream, buffer);
+
+		// the restored data goes to whatever buffer is bound to the target
+		Buffer target = new Buffer(BufferTarget.ElementArrayBuffer, BufferUsageHint.StaticDraw);
+		target.Use();
+		stream.Position = 0;
+		Buffer restored = (Buffer)formatter.Deserialize(stream);
+
+		Assert.Equal(BufferTarget.ElementArrayBuffer, restored.BufferTarget);
+		Assert.Equal(DrawElementsType.UnsignedShort, restored.DrawElementsType);
+		Assert.Equal(BeginMode.Triangles, restored.BeginMode);
+		Assert.Equal(3u, restored.Count);
+		Assert.Equal(6, restored.Size);
+		Assert.Equal(3u, restored.CurrentIndex);
+		byte[] data = new byte[6];
+		GL.GetBufferSubData(BufferTarget.ElementArrayBuffer, IntPtr.Zero, (IntPtr)6, data);
+		Assert.Equal(new byte[] { 4, 0, 5, 0, 6, 0 }, data);
+	}
+
+	[Fact]
+	public void ErrorPaths()
+	{
+		Assert.Throws<ArgumentOutOfRangeException>(() => IndexBuffer(DrawElementsType.UnsignedByte).Point(256));
+		Assert.Throws<ArgumentOutOfRangeException>(() => IndexBuffer(DrawElementsType.UnsignedShort).Point(65536));
+		Assert.Throws<Exception>(() => Buffer.SizeOfType((DrawElementsType)0));
+		Assert.Throws<Exception>(() => new Buffer(BufferTarget.UniformBuffer, BufferUsageHint.StaticDraw).BeginEdit());
+
+		// an empty edit keeps what the last one uploaded
+		Buffer buffer = IndexBuffer(DrawElementsType.UnsignedInt);
+		buffer.Point(1);
+		buffer.CurrentIndex++;
+		buffer.EndEdit();
+		buffer.BeginEdit();
+		buffer.EndEdit();
+		Assert.Equal(1u, buffer.Count);
+		Assert.Equal(new byte[] { 1, 0, 0, 0 }, ReadBack(buffer));
+	}
+}
