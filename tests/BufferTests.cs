@@ -12,14 +12,6 @@ using Attribute = RenderStack.Attribute;
 
 public class BufferTests : GLTest
 {
-	static byte[] ReadBack(Buffer buffer)
-	{
-		buffer.Use();
-		byte[] data = new byte[buffer.Size];
-		GL.GetBufferSubData(buffer.BufferTarget, IntPtr.Zero, (IntPtr)data.Length, data);
-		return data;
-	}
-
 	static Buffer IndexBuffer(DrawElementsType type)
 	{
 		Buffer buffer = new Buffer(BufferTarget.ElementArrayBuffer, BufferUsageHint.StaticDraw, type, BeginMode.Triangles);
@@ -57,7 +49,7 @@ public class BufferTests : GLTest
 
 		Assert.Equal(2u, buffer.Count);
 		Assert.Equal(2 * 56, buffer.Size);
-		byte[] data = ReadBack(buffer);
+		byte[] data = ReadBack<byte>(buffer);
 		// second vertex: 56 bytes in, attributes at 0, 12, 24, 32, 48 and 52
 		Assert.Equal(1f, BitConverter.ToSingle(data, 56));
 		Assert.Equal(1f, BitConverter.ToSingle(data, 56 + 16));
@@ -89,7 +81,7 @@ public class BufferTests : GLTest
 
 			uint[] expected = { 9, 1, 2, 3, 4, 5, 10, 11, 12, 10, 12, 13 };
 			int size = Buffer.SizeOfType(type);
-			byte[] data = ReadBack(buffer);
+			byte[] data = ReadBack<byte>(buffer);
 			Assert.Equal(12u, buffer.Count);
 			Assert.Equal(12 * size, data.Length);
 			for (int i = 0; i < expected.Length; i++)
@@ -147,6 +139,6 @@ public class BufferTests : GLTest
 		buffer.BeginEdit();
 		buffer.EndEdit();
 		Assert.Equal(1u, buffer.Count);
-		Assert.Equal(new byte[] { 1, 0, 0, 0 }, ReadBack(buffer));
+		Assert.Equal(new byte[] { 1, 0, 0, 0 }, ReadBack<byte>(buffer));
 	}
 }
