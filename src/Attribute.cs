@@ -22,9 +22,7 @@ namespace RenderStack
 		#region Properties
 
 		public VertexUsage Usage { get { return usage; } }
-		public VertexAttribPointerType Type { get { return type; } }
 		public int Index { get { return index; } }
-		public int Dimension { get { return dimension; } }
 		// byte offset inside the vertex
 		public int Offset { get { return offset; } set { offset = value; } }
 		// byte size: dimension times the size of the type
