@@ -7,6 +7,7 @@ namespace RenderStack
 	/// <summary>
 	/// One vertex attribute, found by usage and index; VertexFormat.Add sets its Offset.
 	/// </summary>
+	[Serializable]
 	public class Attribute
 	{
 		#region Attributes

@@ -75,11 +75,13 @@ namespace RenderStack
 			stride = int.Parse(info.GetString("stride"));
 			size = long.Parse(info.GetString("size"));
 			CurrentIndex = uint.Parse(info.GetString("CurrentIndex"));
+			vertexFormat = (VertexFormat)info.GetValue("vertexFormat", typeof(VertexFormat));
 
 			int bufferSize = int.Parse(info.GetString("bufferSize"));	// informational
 			byte[] data = (byte[])info.GetValue("bufferData", typeof(byte[]));
-			// The data goes to whatever buffer is bound to the target; no new buffer object is
-			// made or bound here.
+			// The data goes to a new buffer object, left bound to the target.
+			GL.GenBuffers(1, out bufferObject);
+			GL.BindBuffer(BufferTarget, bufferObject);
 			GL.BufferData<byte>(BufferTarget, (IntPtr)data.Length, data, bufferUsageHint);
 		}
 
@@ -95,9 +97,11 @@ namespace RenderStack
 			info.AddValue("stride",	stride.ToString());
 			info.AddValue("size", size.ToString());
 			info.AddValue("CurrentIndex", CurrentIndex.ToString());
+			info.AddValue("vertexFormat", vertexFormat);
 
 			// persist buffer
 			int bufferSize = 0;
+			GL.BindBuffer(BufferTarget, BufferObject);
 			// The array uses the GL-reported size while only `size` bytes are read, so the tail
 			// stays zero if those differ.
 			GL.GetBufferParameter(BufferTarget, BufferParameterName.BufferSize, out bufferSize);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace RenderStack
@@ -5,6 +6,7 @@ namespace RenderStack
 	/// <summary>
 	/// Attributes lie one after another in the vertex, in the order they are added.
 	/// </summary>
+	[Serializable]
 	public class VertexFormat
 	{
 		#region Attributes

@@ -94,33 +94,45 @@ public class BufferTests : GLTest
 	}
 
 	[Fact]
-	public void SaveAndRestoreKeepFieldsAndData()
+	public void SaveAndRestoreKeepFieldsDataAndFormat()
 	{
 		Buffer buffer = IndexBuffer(DrawElementsType.UnsignedShort);
 		buffer.Triangle(4, 5, 6);
 		buffer.CurrentIndex += 3;
 		buffer.EndEdit();
+		Buffer vertices = new Buffer(BufferTarget.ArrayBuffer, BufferUsageHint.StaticDraw);
+		vertices.VertexFormat.Add(new Attribute(VertexUsage.Position, VertexAttribPointerType.Float, 0, 3));
+		vertices.VertexFormat.Add(new Attribute(VertexUsage.TexCoord, VertexAttribPointerType.Float, 0, 2));
+		vertices.BeginEdit();
+		vertices.TexCoord(new Vector2(0.5f, 2));
+		vertices.CurrentIndex++;
+		vertices.EndEdit();
 
-		buffer.Use();
+		// another buffer bound to the target is neither saved nor overwritten
+		Buffer other = IndexBuffer(DrawElementsType.UnsignedByte);
+		other.Quad(1, 2, 3, 4);
+		other.CurrentIndex += 6;
+		other.EndEdit();
 		BinaryFormatter formatter = new BinaryFormatter();
 		MemoryStream stream = new MemoryStream();
-		formatter.Serialize(stream, buffer);
-
-		// the restored data goes to whatever buffer is bound to the target
-		Buffer target = new Buffer(BufferTarget.ElementArrayBuffer, BufferUsageHint.StaticDraw);
-		target.Use();
+		formatter.Serialize(stream, new[] { buffer, vertices });
+		other.Use();
 		stream.Position = 0;
-		Buffer restored = (Buffer)formatter.Deserialize(stream);
+		Buffer[] restored = (Buffer[])formatter.Deserialize(stream);
 
-		Assert.Equal(BufferTarget.ElementArrayBuffer, restored.BufferTarget);
-		Assert.Equal(DrawElementsType.UnsignedShort, restored.DrawElementsType);
-		Assert.Equal(BeginMode.Triangles, restored.BeginMode);
-		Assert.Equal(3u, restored.Count);
-		Assert.Equal(6, restored.Size);
-		Assert.Equal(3u, restored.CurrentIndex);
-		byte[] data = new byte[6];
-		GL.GetBufferSubData(BufferTarget.ElementArrayBuffer, IntPtr.Zero, (IntPtr)6, data);
-		Assert.Equal(new byte[] { 4, 0, 5, 0, 6, 0 }, data);
+		Assert.Equal(BufferTarget.ElementArrayBuffer, restored[0].BufferTarget);
+		Assert.Equal(DrawElementsType.UnsignedShort, restored[0].DrawElementsType);
+		Assert.Equal(BeginMode.Triangles, restored[0].BeginMode);
+		Assert.Equal(3u, restored[0].Count);
+		Assert.Equal(6, restored[0].Size);
+		Assert.Equal(3u, restored[0].CurrentIndex);
+		Assert.True(GL.IsBuffer(restored[0].BufferObject));
+		Assert.NotEqual(buffer.BufferObject, restored[0].BufferObject);
+		Assert.Equal(new byte[] { 4, 0, 5, 0, 6, 0 }, ReadBack<byte>(restored[0]));
+		Assert.Equal(new byte[] { 1, 2, 3, 1, 3, 4 }, ReadBack<byte>(other));
+		Assert.Equal(20, restored[1].VertexFormat.Stride);
+		Assert.Equal(12, restored[1].VertexFormat.FindAttribute(VertexUsage.TexCoord, 0).Offset);
+		Assert.Equal(new float[] { 0, 0, 0, 0.5f, 2 }, ReadBack<float>(restored[1]));
 	}
 
 	[Fact]
