@@ -81,7 +81,7 @@ namespace RenderStack
 			byte[] data = (byte[])info.GetValue("bufferData", typeof(byte[]));
 			// The data goes to a new buffer object, left bound to the target.
 			GL.GenBuffers(1, out bufferObject);
-			GL.BindBuffer(BufferTarget, bufferObject);
+			Use();
 			GL.BufferData<byte>(BufferTarget, (IntPtr)data.Length, data, bufferUsageHint);
 		}
 
@@ -101,7 +101,7 @@ namespace RenderStack
 
 			// persist buffer
 			int bufferSize = 0;
-			GL.BindBuffer(BufferTarget, BufferObject);
+			Use();
 			// The array uses the GL-reported size while only `size` bytes are read, so the tail
 			// stays zero if those differ.
 			GL.GetBufferParameter(BufferTarget, BufferParameterName.BufferSize, out bufferSize);
