@@ -83,14 +83,14 @@ namespace RenderStack
 
 			// The same fraction sets both the UV border and the on-screen border in texture
 			// pixels, e.g. a 100-pixel-wide texture gives 30-unit borders at any width.
-			float routing = 0.30f;
-			float[] u = new float[] { 0, routing, (1 - routing), 1 };
+			float border = 0.30f;
+			float[] u = new float[] { 0, border, (1 - border), 1 };
 			// A width under 0.6 * texture.Width makes the inner columns cross and the middle
 			// column flips.
-			float[] x = new float[] {x0, x0 + routing * texture.Width, x0 + width - routing * texture.Width, x0 + width};
+			float[] x = new float[] {x0, x0 + border * texture.Width, x0 + width - border * texture.Width, x0 + width};
 
-			float[] v = new float[] { 0, routing, (1 - routing), 1 };
-			float[] y = new float[] {y0, y0 + routing * texture.Height, y0 + height - routing * texture.Height, y0 + height};
+			float[] v = new float[] { 0, border, (1 - border), 1 };
+			float[] y = new float[] {y0, y0 + border * texture.Height, y0 + height - border * texture.Height, y0 + height};
 			
 			
 			for(int j = 0; j < 4; j++)
