@@ -241,10 +241,9 @@ namespace RenderStack
 		public void Set(Attribute attribute, params float[] values)
 		{
 			writer.Seek(((int)CurrentIndex * this.VertexFormat.Stride) + attribute.Offset, SeekOrigin.Begin);
-			foreach (float v in values)
+			foreach (float value in values)
 			{
 				// Values are written as 4-byte floats, matching the Float attributes.
-				float value = (float)v;
 				writer.Write(value);
 			}
 		}
@@ -327,9 +326,8 @@ namespace RenderStack
 				case DrawElementsType.UnsignedInt:
 				{
 					if (indexValue > 0xFFFFFFFF) throw new ArgumentOutOfRangeException();
-					uint value = (uint)indexValue;					
 					writer.Seek((int)indexPosition * 4, SeekOrigin.Begin);
-					writer.Write(value);
+					writer.Write(indexValue);
 					break;
 				}
 				case DrawElementsType.UnsignedShort:

@@ -42,7 +42,7 @@ namespace RenderStack
 			{
 				fixed(float* p = &value[0].X)
 				{
-					GL.Uniform4(location, (int)value.Length, p);
+					GL.Uniform4(location, value.Length, p);
 				}
 			}
 		}
@@ -67,7 +67,7 @@ namespace RenderStack
 			{
 				fixed(float* p = &value[0].X)
 				{
-					GL.Uniform3(location, (int)value.Length, p);
+					GL.Uniform3(location, value.Length, p);
 				}
 			}
 		}
@@ -92,7 +92,7 @@ namespace RenderStack
 			{
 				fixed(float* p = &value[0].X)
 				{
-					GL.Uniform2(location, (int)value.Length, p);
+					GL.Uniform2(location, value.Length, p);
 				}
 			}
 		}
